@@ -1,0 +1,8 @@
+public enum SwipeDirection
+{
+    None,
+    Left,
+    Right,
+    Up,
+    Down
+}
