@@ -123,3 +123,191 @@ public class LevelTests
         Assert.Equal(PawnTypes.Block_04, Play.At(0, 1));
     }
 }
+
+public class ProgressTests
+{
+    // A crystal from Block_04 landing on a red special, which then flies to the bottle.
+    static void EarnCrystal()
+    {
+        Play.Clear();
+        Play.Put(PawnTypes.Block_04, 0, 0);
+        Play.Put(PawnTypes.Block_red, 1, 0);
+        Play.Swipe(SwipeDirection.Right, 3);
+    }
+
+    [Fact]
+    public void CrystalsFillTheBottleAndAFullBottleEarnsAStar()
+    {
+        Play.Begin();
+        Play.SaveProgress(0, 0, 28);
+        Play.Level(1);
+        EarnCrystal();
+        Assert.Equal(29f / 30, Play.Find("Bottle").GetComponent<Image>().fillAmount, 3);
+        Assert.Equal(29, GameManager.LoadUserInfor().GetCry());
+        EarnCrystal();
+        Engine.Run(6);
+        Assert.True(Play.Shows("RankUpPage"));
+        Assert.True(Play.Find("Star1").transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(0, Play.Find("Bottle").GetComponent<Image>().fillAmount);
+        Assert.Equal(1, GameManager.LoadUserInfor().GetStar());
+        Play.Press("OK");
+        Assert.False(Play.Shows("RankUpPage"));
+    }
+
+    [Fact]
+    public void TheThirdStarUnlocksTheNextMapAfterTwoOkScreens()
+    {
+        Play.Begin();
+        Play.SaveProgress(0, 2, 39);
+        Play.Level(1);
+        EarnCrystal();
+        Engine.Run(6);
+        Assert.Equal(1, GameManager.LoadUserInfor().GetMap());
+        Play.Press("OK");
+        Assert.False(Scenes.Press("OK"));
+        Engine.Run(2.5f);
+        Play.Press("OK");
+        Engine.Step();
+        Assert.Equal("Level2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void GameOverShowsTheScoreTheCrystalsAndTheSavedBest()
+    {
+        Play.Begin();
+        Play.Level(2);
+        EarnCrystal();
+        for (int x = 0; x < 5; x++)
+        {
+            for (int y = 0; y < 5; y++)
+            {
+                if (Play.At(x, y) == null && (x, y) != (0, 0))
+                {
+                    Play.Put(PawnTypes.Block_01, x, y);
+                }
+            }
+        }
+        for (int turn = 0; turn < 10 && !Play.Shows("GameOverPage"); turn++)
+        {
+            Play.Swipe((SwipeDirection)(turn % 4 + 1), 2);
+        }
+        Assert.True(Play.Shows("GameOverPage"));
+        int score = GamePlay.Instance.score;
+        Assert.True(score >= 5);
+        Assert.Equal(score.ToString(), Play.Text("YourScore"));
+        Assert.Equal("+" + GamePlayEffectManager.Instance.gem, Play.Text("Gem"));
+        Assert.Equal(score.ToString(), Play.Text("Best"));
+        Assert.True(Play.Shows("NewBest"));
+        Assert.Equal(score, GameManager.LoadHightScore(1));
+        Assert.False(Scenes.Press("Map"));
+        Play.Press("Continue");
+        Assert.False(Play.Shows("GameOverPage"));
+        Assert.Equal("0", Play.Text("Score"));
+        Engine.Run(1);
+        Assert.Equal(3, ChessBoard.Instance.transform.childCount);
+    }
+
+    [Fact]
+    public void ResetAsksThenStartsANewGameOnANewBoard()
+    {
+        Play.Begin();
+        Play.Level(1);
+        Play.Swipe(SwipeDirection.Up);
+        Play.Press("Reset");
+        Play.Press("No");
+        Assert.False(Play.Shows("ResetPage"));
+        Assert.Equal(5, ChessBoard.Instance.transform.childCount);
+        Play.Press("Reset");
+        Play.Press("Yes");
+        Assert.False(Play.Shows("ResetPage"));
+        Assert.Equal(3, ChessBoard.Instance.transform.childCount);
+        Assert.Equal(25, Play.Find("Boxes").transform.childCount);
+        Assert.Equal(3, Play.Board.Cast<PawnItem>().Count(pawn => pawn != null));
+    }
+
+    [Fact]
+    public void BookTurnsItsPagesLocksLaterCardsAndStopsTheLevelsButtons()
+    {
+        Play.Begin();
+        Play.SaveProgress(1, 0, 0);
+        Play.Level(2);
+        Play.Press("Book");
+        Assert.False(Scenes.Press("Map"));
+        Image card = Play.Find("CardArt").GetComponent<Image>();
+        Assert.Equal("Card1", card.sprite.name);
+        Play.Press("Next");
+        Assert.Equal("Card2", card.sprite.name);
+        Play.Press("Next");
+        Assert.Equal("Card0", card.sprite.name);
+        Play.Press("Next");
+        Play.Press("Next");
+        Assert.False(Play.Find("Next").GetComponent<Button>().interactable);
+        Assert.Equal("GodInfo4", Play.Find("GodInfo").GetComponent<Image>().sprite.name);
+        Play.Press("Story");
+        Assert.Equal("Story0", Play.Find("StoryArt").GetComponent<Image>().sprite.name);
+        Play.Press("Next");
+        Assert.Equal("Story1", Play.Find("StoryArt").GetComponent<Image>().sprite.name);
+        Play.Press("Crystal");
+        Assert.False(Play.Shows("Next"));
+        Assert.Equal("BookCrystal1", Play.Find("Crystal1").GetComponent<Image>().sprite.name);
+        Assert.Equal("BookCrystal0", Play.Find("Crystal2").GetComponent<Image>().sprite.name);
+        Play.Press("Close");
+        Assert.False(Play.Shows("BookPage"));
+        Play.Press("Map");
+    }
+
+    [Fact]
+    public void MapGoesBackToTheMenuAndTheOldBoardGetsNoSwipes()
+    {
+        Play.Begin();
+        Play.Press("Play");
+        Engine.Run(2);
+        Play.Press("Map");
+        Engine.Step();
+        Assert.True(Play.Shows("MenuPanel"));
+        Play.Press("Play");
+        Engine.Run(2);
+        Play.Clear();
+        Play.Swipe(SwipeDirection.Up);
+        Assert.Equal(2, ChessBoard.Instance.transform.childCount);
+    }
+
+    [Fact]
+    public void ATappedFlierGivesItsItem()
+    {
+        Play.Begin();
+        Play.Level(1);
+        Engine.Run(34);
+        while (Object.FindObjectOfType<CharFly>() == null)
+        {
+            Engine.Step();
+        }
+        Assert.InRange(Time.time, 35, 52.1f);
+        CharFly flier = Object.FindObjectOfType<CharFly>();
+        Engine.Run(0.5f);
+        string item = flier.type == 2 ? "Dragon" : "Cross";
+        Scenes.Tap(flier.transform.position.x, flier.transform.position.y);
+        Engine.Run(1.5f);
+        Assert.Equal(1, PlayerPrefs.GetInt(item == "Dragon" ? "Dra" : "Cross"));
+        Assert.Equal("1", Play.Find(item).transform.GetChild(0).GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void TheShopSellsOnlyWhatWasPaid()
+    {
+        Play.Begin();
+        Play.Level(1);
+        Play.Press("Buy1");
+        Assert.Contains("OnPurchaseFailed", Play.Log);
+        Assert.Equal(0, PlayerPrefs.GetInt("Cross"));
+        Store.MarkPaid("com.oblatix.sincircus.megapack");
+        Play.Press("Buy1");
+        Store.MarkPaid("com.oblatix.yougod.redrose");
+        Play.Press("Buy2");
+        Store.MarkPaid("com.oblatix.yougod.greensphere");
+        Play.Press("Buy3");
+        Assert.Equal(new[] { 30, 35, 45 }, new[] { "Cross", "Red", "Green" }.Select(PlayerPrefs.GetInt));
+        Play.Press("Restore");
+        Assert.Contains("Not supported on this platform", Play.Log);
+    }
+}
