@@ -374,12 +374,13 @@ public class ChessBoard : SingletonMonoBehaviour<ChessBoard>
         {
             GameManager.UpdateHighScore(scoreInGame,GamePlayEffectManager.Instance.getCurScene() - 1);
             GamePlayEffectManager.Instance.txtBest.text = scoreInGame.ToString();
+            GamePlayEffectManager.Instance.newHighScore.SetActive(true);
         }
         else
         {
             GameManager.UpdateHighScore(scoreSaved, GamePlayEffectManager.Instance.getCurScene() - 1);
             GamePlayEffectManager.Instance.txtBest.text = scoreSaved.ToString();
-            // The new-high-score badge is hidden only when the saved score is higher.
+            // The new-high-score badge is hidden when the saved score is higher.
             GamePlayEffectManager.Instance.newHighScore.SetActive(false);
         }
     }

@@ -578,7 +578,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 		listStar [curStar - 1].transform.GetChild (0).gameObject.SetActive (true);
 		AudioManager.Instance.Shot ("S_levelUp");
 
-		// Below three stars, only the bottle resets for the next star. At three stars, either the
+		// Below three stars, the bottle resets for the next star's threshold. At three stars, either the
 		// next map unlocks (curMap < 3) or, on the last map, progress stays where it is.
 		if (curStar < 3) {
 			// reset star
@@ -587,6 +587,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 			GamePlay.Instance.isBlockInput = true;
 			stepRank = 1;
 			curCrys = 0;
+			GetMaxCrys ();
 			GamePlay.Instance.user.SetCry (0);
 			bottle.GetComponent<Image> ().fillAmount = 0;
 			EffectScore ();

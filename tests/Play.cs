@@ -33,8 +33,10 @@ public static class Play
         get { return log.ToString(); }
     }
 
+    // Leaves a level the game's way, so its board gets no more swipes.
     public static void Level(int number)
     {
+        GamePlay.Instance?.BackMap();
         SceneManager.LoadScene("Level" + number);
         Engine.Run(2);
     }

@@ -119,7 +119,7 @@ public class RuleTests
         Play.Clear();
         Play.Put(PawnTypes.Block_01, 0, 0);
         Play.Put(PawnTypes.Block_black, 1, 0);
-        Play.Swipe(SwipeDirection.Right, 6);
+        Play.Swipe(SwipeDirection.Right, 8);
         Assert.Equal(1, GamePlayEffectManager.Instance.curStar);
         Assert.Equal(200, GamePlayEffectManager.Instance.maxCrys);
         Play.Press("OK");
