@@ -126,25 +126,16 @@ public class LevelTests
 
 public class ProgressTests
 {
-    // A crystal from Block_04 landing on a red special, which then flies to the bottle.
-    static void EarnCrystal()
-    {
-        Play.Clear();
-        Play.Put(PawnTypes.Block_04, 0, 0);
-        Play.Put(PawnTypes.Block_red, 1, 0);
-        Play.Swipe(SwipeDirection.Right, 3);
-    }
-
     [Fact]
     public void CrystalsFillTheBottleAndAFullBottleEarnsAStar()
     {
         Play.Begin();
         Play.SaveProgress(0, 0, 28);
         Play.Level(1);
-        EarnCrystal();
+        Play.EarnCrystal();
         Assert.Equal(29f / 30, Play.Find("Bottle").GetComponent<Image>().fillAmount, 3);
         Assert.Equal(29, GameManager.LoadUserInfor().GetCry());
-        EarnCrystal();
+        Play.EarnCrystal();
         Engine.Run(6);
         Assert.True(Play.Shows("RankUpPage"));
         Assert.True(Play.Find("Star1").transform.GetChild(0).gameObject.activeSelf);
@@ -160,7 +151,7 @@ public class ProgressTests
         Play.Begin();
         Play.SaveProgress(0, 2, 39);
         Play.Level(1);
-        EarnCrystal();
+        Play.EarnCrystal();
         Engine.Run(6);
         Assert.Equal(1, GameManager.LoadUserInfor().GetMap());
         Play.Press("OK");
@@ -176,7 +167,7 @@ public class ProgressTests
     {
         Play.Begin();
         Play.Level(2);
-        EarnCrystal();
+        Play.EarnCrystal();
         for (int x = 0; x < 5; x++)
         {
             for (int y = 0; y < 5; y++)

@@ -111,6 +111,15 @@ public static class Play
         Engine.Run(wait);
     }
 
+    // A crystal from Block_04 landing on a red special, which then flies to the bottle.
+    public static void EarnCrystal(float wait = 3)
+    {
+        Clear();
+        Put(PawnTypes.Block_04, 1, 1);
+        Put(PawnTypes.Block_red, 2, 1);
+        Swipe(SwipeDirection.Right, wait);
+    }
+
     public static void TapCell(int x, int y)
     {
         Vector2 cell = ChessBoard.Instance.GetPosition(x, y);

@@ -116,10 +116,7 @@ public class RuleTests
         Play.SaveProgress(1, 0, 99);
         Play.Level(2);
         Assert.Equal(100, GamePlayEffectManager.Instance.maxCrys);
-        Play.Clear();
-        Play.Put(PawnTypes.Block_01, 0, 0);
-        Play.Put(PawnTypes.Block_black, 1, 0);
-        Play.Swipe(SwipeDirection.Right, 8);
+        Play.EarnCrystal(8);
         Assert.Equal(1, GamePlayEffectManager.Instance.curStar);
         Assert.Equal(200, GamePlayEffectManager.Instance.maxCrys);
         Play.Press("OK");
@@ -127,10 +124,7 @@ public class RuleTests
         Play.SaveProgress(3, 2, 599);
         Play.Level(4);
         Assert.Equal(600, GamePlayEffectManager.Instance.maxCrys);
-        Play.Clear();
-        Play.Put(PawnTypes.Block_01, 1, 1);
-        Play.Put(PawnTypes.Block_black, 2, 1);
-        Play.Swipe(SwipeDirection.Right, 8);
+        Play.EarnCrystal(8);
         Play.Press("OK");
         Engine.Run(1);
         Assert.Equal("Level4", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
