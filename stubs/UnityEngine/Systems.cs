@@ -189,7 +189,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            File.WriteAllLines(file, Values.Select(pair => pair.Key + "\t" + pair.Value));
+            Dictionary<string, string> all = Values;
+            File.WriteAllLines(file, all.Select(pair => pair.Key + "\t" + pair.Value));
         }
     }
 
