@@ -61,7 +61,8 @@ namespace UnityEngine
                 Load(pending);
             }
             frame++;
-            foreach (MonoBehaviour script in Scripts())
+            MonoBehaviour[] scripts = components.OfType<MonoBehaviour>().Where(c => c.gameObject.Live).ToArray();
+            foreach (MonoBehaviour script in scripts)
             {
                 if (!script.started && script.Running)
                 {
@@ -69,14 +70,14 @@ namespace UnityEngine
                     script.Call("Start", null);
                 }
             }
-            foreach (MonoBehaviour script in Scripts())
+            foreach (MonoBehaviour script in scripts)
             {
                 if (script.started && script.Running)
                 {
                     script.Call("Update", null);
                 }
             }
-            foreach (MonoBehaviour script in Scripts())
+            foreach (MonoBehaviour script in scripts)
             {
                 if (!script.destroyed)
                 {
@@ -113,11 +114,6 @@ namespace UnityEngine
             frame = 0;
             pending = null;
             Social.Active = new Social.Unsigned();
-        }
-
-        static MonoBehaviour[] Scripts()
-        {
-            return components.OfType<MonoBehaviour>().Where(c => c.gameObject.Live).ToArray();
         }
 
         static void DestroyAll(bool kept)
