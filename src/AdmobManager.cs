@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Persists across scene loads and picks between a live banner and an offline promo canvas,
-/// deciding by connectivity at each call.
+/// deciding by connectivity each time it shows one.
 /// </summary>
 public class AdmobManager : Singleton<AdmobManager> {
     BannerView bannerView;
@@ -46,11 +46,10 @@ public class AdmobManager : Singleton<AdmobManager> {
     }
 
     /// <summary>
-    /// Connectivity is checked again here, so if it changed since ShowBanner, the other kind of ad
-    /// is the one torn down.
+    /// Tears down the kind that is showing: the offline canvas if there is one, else the banner.
     /// </summary>
     public void DisableBanner () {
-        if (Utilities.IsInternetAvailable ()) {
+        if (adsOfflineObj == null) {
             bannerView.Destroy ();
         } else {
             DestroyAdsOffline ();

@@ -80,8 +80,8 @@ public class CharFly : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every CharFly runs this on each click, and the hit test is against the whole layer, not this
-    /// object, so a click on any flier scores and removes every live one.
+    /// Every CharFly runs this on each click; only the flier whose own collider is hit scores and
+    /// is removed.
     /// </summary>
     private void FindCharFly () {
         Vector3 mousePos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
@@ -91,7 +91,7 @@ public class CharFly : MonoBehaviour {
         int layerMask = 1 << LayerMask.NameToLayer (Constants.LAYER_CHAR_FLY);
 
         Collider2D[] cols = Physics2D.OverlapCircleAll (mousePos, 0.1f, layerMask);
-        if (cols.Length > 0) {
+        if (System.Array.IndexOf (cols, GetComponent<Collider2D> ()) >= 0) {
             SingletonMonoBehaviour<AudioManager>.Instance.Shot ("S_score");
             // Type 2 awards tier 2, every other type awards tier 1.
             if (type == 2) {

@@ -330,7 +330,7 @@ public class ChessBoard : SingletonMonoBehaviour<ChessBoard>
         // Only cells that are not holes can be filled. For example, on map 3 the board is 6x6 with
         // 8 holes, so the game ends when countBlock reaches 28. Specials and gods are not counted
         // in countBlock.
-        if ((Constants.CHESS_BOARD_SIZE * Constants.CHESS_BOARD_SIZE)-countHole <= countBlock)
+        if (!GamePlayEffectManager.Instance.isGameOver && (Constants.CHESS_BOARD_SIZE * Constants.CHESS_BOARD_SIZE)-countHole <= countBlock)
         {          
             AudioManager.Instance.Shot("S_gameover");
             GamePlayEffectManager.Instance.isGameOver = true;

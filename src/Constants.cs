@@ -11,8 +11,8 @@ public class Constants {
         Default = 0,
         TransparentFX = 1,
         IgnoreRayCase = 2,
-        Water = 3,
-        UI = 4
+        Water = 4,
+        UI = 5
     }
 
     public enum Tags {
@@ -73,7 +73,7 @@ public class Constants {
     };
     public static readonly Vector2[] listYMap3_4 = {
         new Vector2 (2.4f, 0.07f),
-        new Vector2 (0.5f, 0.63f),
+        new Vector2 (1.45f, 0.63f),
         new Vector2 (0.54f, 1.16f),
         new Vector2 (-0.36f, 1.69f),
         new Vector2 (-1.31f, 2.22f),

@@ -201,7 +201,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 		if (File.Exists(path))
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(path, FileMode.Open);
+			using FileStream file = File.Open(path, FileMode.Open);
 			res = (UserInfo)bf.Deserialize(file);
 			file.Close();
 		}
@@ -248,7 +248,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 		if (File.Exists(path))
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(path, FileMode.Open);
+			using FileStream file = File.Open(path, FileMode.Open);
 			res = (HighScore)bf.Deserialize(file);
 			file.Close();
 		}

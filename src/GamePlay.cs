@@ -77,7 +77,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
     {
         
         yield return new WaitForSeconds(0.3f);
-        isSwipe = !isSwipe;
+        isSwipe = true;
     }
 
     void oncompleteStart()

@@ -121,6 +121,18 @@ public class LevelTests
         Assert.Equal("0", Play.Find("Green").transform.GetChild(0).GetComponent<Text>().text);
         Play.Swipe(SwipeDirection.Left);
         Assert.Equal(PawnTypes.Block_04, Play.At(0, 1));
+
+        PlayerPrefs.SetInt("Cross", 3);
+        Play.Level(3);
+        float[] lines = new float[3];
+        for (int y = 0; y < 3; y++)
+        {
+            Play.Press("Cross");
+            Play.TapCell(2, y);
+            lines[y] = Play.Find("CrossB(Clone)").transform.position.x;
+            Engine.Run(1.5f);
+        }
+        Assert.Equal((lines[0] + lines[2]) / 2, lines[1], 0.1f);
     }
 }
 
@@ -214,6 +226,14 @@ public class ProgressTests
         Assert.Equal(3, ChessBoard.Instance.transform.childCount);
         Assert.Equal(25, Play.Find("Boxes").transform.childCount);
         Assert.Equal(3, Play.Board.Cast<PawnItem>().Count(pawn => pawn != null));
+
+        Play.Swipe(SwipeDirection.Up, 0.1f);
+        Play.Press("Reset");
+        Play.Press("Yes");
+        Engine.Run(1);
+        Play.Clear();
+        Play.Swipe(SwipeDirection.Up);
+        Assert.Equal(2, ChessBoard.Instance.transform.childCount);
     }
 
     [Fact]
@@ -275,11 +295,13 @@ public class ProgressTests
         }
         Assert.InRange(Time.time, 35, 52.1f);
         CharFly flier = Object.FindObjectOfType<CharFly>();
+        Object.Instantiate(GamePlayEffectManager.Instance.charFly, new Vector2(-10, -4), Quaternion.identity);
         Engine.Run(0.5f);
         string item = flier.type == 2 ? "Dragon" : "Cross";
         Scenes.Tap(flier.transform.position.x, flier.transform.position.y);
+        Assert.Single(Object.FindObjectsOfType<CharFly>());
         Engine.Run(1.5f);
-        Assert.Equal(1, PlayerPrefs.GetInt(item == "Dragon" ? "Dra" : "Cross"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Dra") + PlayerPrefs.GetInt("Cross"));
         Assert.Equal("1", Play.Find(item).transform.GetChild(0).GetComponent<Text>().text);
     }
 
