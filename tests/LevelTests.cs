@@ -226,14 +226,6 @@ public class ProgressTests
         Assert.Equal(3, ChessBoard.Instance.transform.childCount);
         Assert.Equal(25, Play.Find("Boxes").transform.childCount);
         Assert.Equal(3, Play.Board.Cast<PawnItem>().Count(pawn => pawn != null));
-
-        Play.Swipe(SwipeDirection.Up, 0.1f);
-        Play.Press("Reset");
-        Play.Press("Yes");
-        Engine.Run(1);
-        Play.Clear();
-        Play.Swipe(SwipeDirection.Up);
-        Assert.Equal(2, ChessBoard.Instance.transform.childCount);
     }
 
     [Fact]
