@@ -116,7 +116,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
         {
             if( item.name == trackName ) track = item.track;
         }
-        StartCoroutine(SingletonMonoBehaviour<AudioManager>.Instance.CrossFade(track));
+        StartCoroutine(Instance.CrossFade(track));
     }
 
     IEnumerator CrossFade( AudioClip to )
@@ -149,11 +149,11 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 
     public void Shot(string clip)
     {
-        Sound sound = SingletonMonoBehaviour<AudioManager>.Instance.GetSoundByName(clip);
+        Sound sound = Instance.GetSoundByName(clip);
         if( sound != null && !mixBuffer.Contains( clip ) && !muteSound ) {
             if( sound.clips.Count == 0 ) return;
             mixBuffer.Add( clip );
-            SingletonMonoBehaviour<AudioManager>.Instance.sfx.PlayOneShot( sound.clips[0] );
+            Instance.sfx.PlayOneShot( sound.clips[0] );
         }
     }
 

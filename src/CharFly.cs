@@ -31,7 +31,7 @@ public class CharFly : MonoBehaviour {
     }
 
     void Fly () {
-        SingletonMonoBehaviour<AudioManager>.Instance.Shot ("S_butterfly");
+        AudioManager.Instance.Shot ("S_butterfly");
         float rand = Random.value;
         // About one third follow the curved path; the rest fly straight to the point mirrored
         // through the origin, e.g. (10, 2) becomes (-10, -2).
@@ -92,12 +92,12 @@ public class CharFly : MonoBehaviour {
 
         Collider2D[] cols = Physics2D.OverlapCircleAll (mousePos, 0.1f, layerMask);
         if (System.Array.IndexOf (cols, GetComponent<Collider2D> ()) >= 0) {
-            SingletonMonoBehaviour<AudioManager>.Instance.Shot ("S_score");
+            AudioManager.Instance.Shot ("S_score");
             // Type 2 awards tier 2, every other type awards tier 1.
             if (type == 2) {
-                SingletonMonoBehaviour<GamePlayEffectManager>.Instance.OnTapCharFly (transform.position, 2);
+                GamePlayEffectManager.Instance.OnTapCharFly (transform.position, 2);
             } else {
-                SingletonMonoBehaviour<GamePlayEffectManager>.Instance.OnTapCharFly (transform.position, 1);
+                GamePlayEffectManager.Instance.OnTapCharFly (transform.position, 1);
             }
             OnCompleteFly ();
         }

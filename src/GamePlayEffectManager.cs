@@ -614,7 +614,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 				GameManager.Instance.UpdateUserInfor (GamePlay.Instance.user);
 				// Swipe input is removed while the map change runs; the next screen's OK loads
 				// another scene.
-				InputManager.Swipe -= new Action<SwipeDirection>(GamePlay.Instance.OnSwipe);
+				InputManager.Swipe -= GamePlay.Instance.OnSwipe;
 
 				titleRankUp.GetComponent<Image>().sprite = listBGRankUp[2];
 				titleRankUp.GetComponent<Image>().SetNativeSize();
