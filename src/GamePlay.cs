@@ -91,7 +91,7 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
         {
             for (int j = 0; j < Constants.CHESS_BOARD_SIZE; j++)
             {
-                GameObject obj = Instantiate(box, ChessBoard.Instance.GetPosition(i, j), Quaternion.identity, boxParent) as GameObject;
+                GameObject obj = Instantiate(box, ChessBoard.Instance.GetPosition(i, j), Quaternion.identity, boxParent);
                 PositionInBoard pos = new PositionInBoard(i, j);
                 obj.name = "Box_" + i + "_" + j;
                 obj.GetComponent<Box>().SetPos(pos);

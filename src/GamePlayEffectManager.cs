@@ -323,7 +323,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 
 	IEnumerator IEGetScore5 (GameObject pawn)
 	{
-		GameObject go = Instantiate (Score5, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (Score5, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity);
 		yield return new WaitForSeconds(0.5f);
 		iTween.MoveTo (go, iTween.Hash ("position", new Vector3 (2, 9.5f), "time", 3f, 
 			"onstart", "onstartScore", "onstarttarget", gameObject, "onstartparams", new object[] {go,true}));
@@ -335,7 +335,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 
 	IEnumerator IEGetScore1 (GameObject pawn)
 	{
-		GameObject go = Instantiate (Score1, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (Score1, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity);
 		yield return new WaitForSeconds(0.5f);
 		iTween.MoveTo (go, iTween.Hash ("position", new Vector3 (2, 9.5f), "time", 3f, 
 			"onstart", "onstartScore", "onstarttarget", gameObject, "onstartparams", new object[] {go, false}));
@@ -350,7 +350,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 
 	IEnumerator IEGetCrys (GameObject pawn, int crysMap)
 	{
-		GameObject go = Instantiate (Crys1, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (Crys1, new Vector3 (pawn.transform.position.x, pawn.transform.position.y + 0.3f), Quaternion.identity);
 		yield return new WaitForSeconds(0.5f);
 		iTween.MoveTo (go, iTween.Hash ("position", new Vector3 (-4, 9), "time", 3f, 
 			"onstart", "onstartCrys", "onstarttarget", gameObject, "onstartparams", go));
@@ -558,7 +558,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 
 	void StartForBottolToBar ()
 	{
-		GameObject go = Instantiate (startFLy, bottle.transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (startFLy, bottle.transform.position, Quaternion.identity);
 		go.transform.localScale = new Vector3 (1, 1, 1);
 		iTween.MoveTo (go, iTween.Hash ("path", new Vector3 [] {
 			new Vector3(-3.584f, 8.991f),
@@ -875,9 +875,9 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 		// About 40% of spawns are charFly (type left at its prefab value) and 60% are charFlyVer2,
 		// which is set to type 2.
 		if (UnityEngine.Random.value > 0.6f) {
-			go = Instantiate (charFly, RandomPosCharFly (isUp), Quaternion.identity) as GameObject;
+			go = Instantiate (charFly, RandomPosCharFly (isUp), Quaternion.identity);
 		} else {
-			go = Instantiate (charFlyVer2, RandomPosCharFly (isUp), Quaternion.identity) as GameObject;
+			go = Instantiate (charFlyVer2, RandomPosCharFly (isUp), Quaternion.identity);
 			go.GetComponent<CharFly> ().type = 2;
 		}
 	
@@ -911,7 +911,7 @@ public class GamePlayEffectManager : SingletonMonoBehaviour<GamePlayEffectManage
 	}
 
 	public void OnTapCharFly(Vector3 curPos, int type){
-		GameObject go = Instantiate (Score1, curPos, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (Score1, curPos, Quaternion.identity);
 		Vector3 posEnd = Vector3.zero;
 		// Type 2 rewards item 0 and type 1 rewards item 1, each once its token reaches the
 		// matching button; other types create the token but never move or remove it.
