@@ -28,9 +28,9 @@ public class AdmobManager : Singleton<AdmobManager> {
         Debug.Log ("adUnitId:" + adUnitId);
         bannerView = new BannerView (adUnitId, AdSize.Banner, AdPosition.Bottom);
 
-        AdRequest adAbg = new AdRequest.Builder ().Build ();
-        Debug.Log ("=========== abg: " + adAbg + ".");
-        bannerView.LoadAd (adAbg);
+        AdRequest request = new AdRequest.Builder ().Build ();
+        Debug.Log ("=========== abg: " + request + ".");
+        bannerView.LoadAd (request);
         Debug.Log ("=========== abg after load: " + bannerView.ToString () + ".");
     }
 

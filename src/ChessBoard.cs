@@ -822,10 +822,10 @@ public class ChessBoard : SingletonMonoBehaviour<ChessBoard>
         }
     }
 
-    IEnumerator IEEffectBlockAroundGod(GameObject gameObject)
+    IEnumerator IEEffectBlockAroundGod(GameObject effect)
     {
         yield return new WaitForSeconds(1f);
-        Destroy(gameObject);
+        Destroy(effect);
     }
 
     //Pawn change position
@@ -1068,13 +1068,13 @@ public class ChessBoard : SingletonMonoBehaviour<ChessBoard>
         if (listGodColliders.Length > 0)
         {
             //Convert colliders object to vector2 3D
-            Vector2 objPO = listGodColliders[0].transform.position;
+            Vector2 godPos = listGodColliders[0].transform.position;
 
             foreach (PawnItem item in listPawns)
             {
                     // The matching PawnItem is found by exact position equality with the hit
                     // collider.
-                    if (item != null && item.GetPawnObj() != null && Vector2.Distance(item.GetPawnObj().transform.position,objPO) == 0)
+                    if (item != null && item.GetPawnObj() != null && Vector2.Distance(item.GetPawnObj().transform.position,godPos) == 0)
                     {
                             AudioManager.Instance.Shot("S_tapgod");
                     if (GamePlayEffectManager.Instance.NotiImg.activeSelf)
@@ -1127,15 +1127,15 @@ public class ChessBoard : SingletonMonoBehaviour<ChessBoard>
         effect.transform.position = new Vector3(curPos.x, curPos.y - 0.105f);
     }
 
-    public void DraAction(Collider2D ballsCirculate,PositionInBoard pos)
+    public void DraAction(Collider2D boxCollider,PositionInBoard pos)
     {
         AudioManager.Instance.Shot("S_item1");
         GamePlayEffectManager.Instance.DisInteractableItem();       
-        Instantiate(GamePlayEffectManager.Instance.Dra, new Vector3(ballsCirculate.transform.position.x, ballsCirculate.transform.position.y + 1.6f), Quaternion.identity);
+        Instantiate(GamePlayEffectManager.Instance.Dra, new Vector3(boxCollider.transform.position.x, boxCollider.transform.position.y + 1.6f), Quaternion.identity);
 
         // Counts drop and the cell is freed at once, while the object fades out over about half a
         // second. New pawns may therefore spawn into the cell during the fade.
-        if (ballsCirculate != null && pos != null && listPawns[pos.GetX(),pos.GetY()] != null && !listPawns[pos.GetX(),pos.GetY()].IsNone())
+        if (boxCollider != null && pos != null && listPawns[pos.GetX(),pos.GetY()] != null && !listPawns[pos.GetX(),pos.GetY()].IsNone())
         {
             IncreaseCountBlock(listPawns[pos.GetX(),pos.GetY()].GetPawnType(), false);
             IncreaseCountSpecialBlock(listPawns[pos.GetX(), pos.GetY()].GetPawnType(), false);

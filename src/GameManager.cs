@@ -104,16 +104,16 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public void OnCLickRank()
 	{
 		print("RANK");
-		List<int> x = GetListHightScore();
-		int y = x[0];
+		List<int> highScores = GetListHightScore();
+		int best = highScores[0];
 		for (int i = 1; i < 4; i++)
 		{
-			if (x[i] > y)
+			if (highScores[i] > best)
 			{
-				y = x[i];
+				best = highScores[i];
 			}
 		}
-		ServiceManager.Instance.PostHighScoreToLeaderBoard(y);
+		ServiceManager.Instance.PostHighScoreToLeaderBoard(best);
 		ServiceManager.Instance.ShowLeaderBoard();
 	}
 
@@ -131,16 +131,16 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 	void ChangeStatusButton(bool isOn)
     {
-		GameObject x = GameObject.Find("MenuPanel");
-		Transform y = x.transform.GetChild(1);
-		for (int i = 0; i < y.childCount; i++)
+		GameObject menuPanel = GameObject.Find("MenuPanel");
+		Transform buttons = menuPanel.transform.GetChild(1);
+		for (int i = 0; i < buttons.childCount; i++)
         {
-            if (i == y.childCount - 1 || i == y.childCount-2)
+            if (i == buttons.childCount - 1 || i == buttons.childCount-2)
             {
-				y.GetChild(i).GetComponent<Toggle>().interactable = isOn;
+				buttons.GetChild(i).GetComponent<Toggle>().interactable = isOn;
 			} else
             {
-				y.GetChild(i).GetComponent<Button>().interactable = isOn;
+				buttons.GetChild(i).GetComponent<Button>().interactable = isOn;
 			}
 			
         }

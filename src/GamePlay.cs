@@ -101,16 +101,16 @@ public class GamePlay : SingletonMonoBehaviour<GamePlay>
 
     private void FindPos()
     {
-        Vector3 fwd = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        fwd.z = this.transform.position.z;
+        Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        touchPos.z = this.transform.position.z;
         int layerMask = 1 << LayerMask.NameToLayer("Box");
-        Collider2D[] aha = Physics2D.OverlapCircleAll(fwd, 0.01f, layerMask);
-        if (aha.Length > 0)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(touchPos, 0.01f, layerMask);
+        if (colliders.Length > 0)
         {
-            PositionInBoard pos = aha[0].gameObject.GetComponent<Box>().GetPos();
+            PositionInBoard pos = colliders[0].gameObject.GetComponent<Box>().GetPos();
             if (GamePlayEffectManager.Instance.sprite == 0)
             {
-                ChessBoard.Instance.DraAction(aha[0], pos);
+                ChessBoard.Instance.DraAction(colliders[0], pos);
             }
             else if (GamePlayEffectManager.Instance.sprite == 1)
             {
