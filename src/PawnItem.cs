@@ -34,7 +34,7 @@ public class PawnItem
 
     public bool PawnTypeUp()
     {
-        if ((int)type < 3)
+        if (type < PawnTypes.Block_04)
         {
             ChangePawnType((PawnTypes)((int)type + 1));
             return true;
@@ -49,7 +49,7 @@ public class PawnItem
 
     public bool PawnTypeDown()
     {
-        if ((int)type == 0 && pawnObj != null)
+        if (type == PawnTypes.Block_01 && pawnObj != null)
         {
             GamePlayEffectManager.Instance.GetCrys(pawnObj, GamePlayEffectManager.Instance.curMap);
             GamePlayEffectManager.Instance.GetScore1(pawnObj);
