@@ -12,9 +12,6 @@ public class AdmobManager : Singleton<AdmobManager> {
     public GameObject canvasAdsOffline;
     GameObject adsOfflineObj;
 
-    public AdmobManager () {
-    }
-
     void Start () {
         DontDestroyOnLoad (this);
         // The banner must exist before ShowBanner, which calls Show on it when online.

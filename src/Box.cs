@@ -6,9 +6,6 @@ using UnityEngine;
 public class Box : MonoBehaviour {
     private PositionInBoard pos;
 
-    public Box () {
-    }
-
     public void SetPos (PositionInBoard pos) {
         this.pos = pos;
     }

@@ -6,8 +6,6 @@ public class CharFly : MonoBehaviour {
     Vector3[] listPos;
     private Vector3 orgPos;
 
-    public CharFly () {
-    }
     // Start is called before the first frame update
     void Start () {
         // Type 2 picks one of two animations by coin flip.

@@ -1,10 +1,8 @@
 using UnityEngine;
 
 public class Constants {
-    public Constants () {
-    }
     /// <summary>
-    /// Fixed board width of 5, matching the five entries in the map 2 coordinate tables.
+    /// Board width: 5 to start, as the map 2 tables; InitChessBoard sets 5 or 6 for each map.
     /// </summary>
     public static int CHESS_BOARD_SIZE = 5;
     public enum Layers {

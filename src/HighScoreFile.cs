@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public class UserInfo {
-    public UserInfo () {
-    }
     private int map;
     private int star;
     private float Crys;
@@ -45,8 +43,6 @@ public class UserInfo {
 
 [System.Serializable]
 public class HighScore {
-    public HighScore () {
-    }
     /// <summary>
     /// An auto-property, so serializers that only read fields will skip it.
     /// </summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 
 public class Utilities : MonoBehaviour {
-    public Utilities () {
-    }
     /// <summary>
     /// Either mobile data or LAN reachability counts as online; this reports the network route
     /// only, not whether a request will succeed.
