@@ -203,7 +203,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 			BinaryFormatter bf = new BinaryFormatter();
 			using FileStream file = File.Open(path, FileMode.Open);
 			res = (UserInfo)bf.Deserialize(file);
-			file.Close();
 		}
 		else
 		{
@@ -250,7 +249,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 			BinaryFormatter bf = new BinaryFormatter();
 			using FileStream file = File.Open(path, FileMode.Open);
 			res = (HighScore)bf.Deserialize(file);
-			file.Close();
 		}
 		else
 		{
